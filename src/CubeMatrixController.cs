@@ -638,6 +638,7 @@ public class CubeMatrixController : MonoBehaviour
         {
             GameController.instance.movingUnlock();
             DataManager.instance.BestComboChangeOrNot(GameController.instance.m_round);
+            appstoreChengjiuUpload();
             GameController.instance.m_round = 0;
             DataManager.instance.CubeToStringJson(findAllChildren());
             DataManager.instance.setStepLeft(GameController.instance.m_step);

@@ -1,0 +1,8 @@
+// Stand-in for FingerGestures' SwipeGesture: the swipe that the gesture plug-in sends with SendMessage("OnSwipe", gesture).
+using UnityEngine;
+
+public class SwipeGesture
+{
+    public GameObject StartSelection;
+    public Vector2 Move;
+}
