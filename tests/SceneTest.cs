@@ -12,7 +12,7 @@ public abstract class SceneTest
 {
     protected SceneTest()
     {
-        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "cube-tests-playerprefs.json"));
+        Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "cube-tests-" + Environment.ProcessId + ".json"));
         PlayerPrefs.DeleteAll();
     }
 
