@@ -111,84 +111,84 @@ public class CubeMatrixController : MonoBehaviour
 
     public GameObject creatAcubeAt(int m, int n, string tagColor)
     {
-        int intpara = 0;
+        int typeIndex = 0;
 
         switch (tagColor)
         {
             case "nodetype_2":
-                intpara = 0;
+                typeIndex = 0;
                 break;
 
             case "nodetype_4":
-                intpara = 1;
+                typeIndex = 1;
                 break;
 
             case "nodetype_8":
-                intpara = 2;
+                typeIndex = 2;
                 break;
 
             case "nodetype_16":
-                intpara = 3;
+                typeIndex = 3;
                 break;
 
             case "nodetype_32":
-                intpara = 4;
+                typeIndex = 4;
                 break;
 
             case "nodetype_64":
-                intpara = 5;
+                typeIndex = 5;
                 break;
 
             case "nodetype_128":
-                intpara = 6;
+                typeIndex = 6;
                 break;
 
             case "nodetype_256":
-                intpara = 7;
+                typeIndex = 7;
                 break;
 
             case "nodetype_512":
-                intpara = 8;
+                typeIndex = 8;
                 break;
 
             case "nodetype_1024":
-                intpara = 9;
+                typeIndex = 9;
                 break;
 
             case "nodetype_2048":
-                intpara = 10;
+                typeIndex = 10;
                 break;
 
             case "nodetype_4096":
-                intpara = 11;
+                typeIndex = 11;
                 break;
 
             case "nodetype_8192":
-                intpara = 12;
+                typeIndex = 12;
                 break;
 
             case "nodetype_16384":
-                intpara = 13;
+                typeIndex = 13;
                 break;
 
             case "nodetype_32768":
-                intpara = 14;
+                typeIndex = 14;
                 break;
 
             case "nodetype_65536":
-                intpara = 15;
+                typeIndex = 15;
                 break;
 
             case "nodetype_131072":
-                intpara = 16;
+                typeIndex = 16;
                 break;
 
             default:
-                intpara = 16;
+                typeIndex = 16;
                 break;
         }
 
-        var obj = mNodeTypeList[intpara];//cube type
+        var obj = mNodeTypeList[typeIndex];//cube type
         obj.name = "cube_(_" + m.ToString() + "_" + n.ToString() + "_)";//cube Name
 
         m = m - 4;
@@ -358,8 +358,8 @@ public class CubeMatrixController : MonoBehaviour
 
     bool isHaveCubeAt(int m, int n)
     {
-        var tombj = MaxtixItemsObj.transform.Find("cube_(_" + m.ToString() + "_" + n.ToString() + "_)" + "(Clone)");
-        if (tombj == null)
+        var cubeTransform = MaxtixItemsObj.transform.Find("cube_(_" + m.ToString() + "_" + n.ToString() + "_)" + "(Clone)");
+        if (cubeTransform == null)
             return false;
         return true;
     }
@@ -416,47 +416,47 @@ public class CubeMatrixController : MonoBehaviour
 
     private void complateMoveTo(TweenEvent data)
     {
-        var ni_m = int.Parse(data.parms[1].ToString()) + 4;
-        var ni_n = int.Parse(data.parms[2].ToString()) + 4;
+        var newm = int.Parse(data.parms[1].ToString()) + 4;
+        var newn = int.Parse(data.parms[2].ToString()) + 4;
 
         var newobj = data.parms[0] as GameObject;
-        newobj.name = "cube_(_" + ni_m.ToString() + "_" + ni_n.ToString() + "_)" + "(Clone)";
+        newobj.name = "cube_(_" + newm.ToString() + "_" + newn.ToString() + "_)" + "(Clone)";
 
     }
 
     List<GameObject> findneighborCube(int m, int n)
     {
-        var GOldlist = new List<GameObject>();
+        var cubeList = new List<GameObject>();
 
         var t1 = returnCubeAt(m + 1, n);
         if (t1 != null)
-            GOldlist.Add(t1);
+            cubeList.Add(t1);
 
         var t2 = returnCubeAt(m - 1, n);
         if (t2 != null)
-            GOldlist.Add(t2);
+            cubeList.Add(t2);
 
         var t3 = returnCubeAt(m, n + 1);
         if (t3 != null)
-            GOldlist.Add(t3);
+            cubeList.Add(t3);
 
         var t4 = returnCubeAt(m, n - 1);
         if (t4 != null)
-            GOldlist.Add(t4);
+            cubeList.Add(t4);
 
-        return GOldlist;
+        return cubeList;
     }
 
     void getSameColorNeighborCube(int m, int n)
     {
-        var thisG = returnCubeAt(m, n);
-        if (thisG == null)
+        var thisCube = returnCubeAt(m, n);
+        if (thisCube == null)
             return;
         else
         {
             foreach (var item in findneighborCube(m, n))
             {
-                if (thisG.tag == item.tag)
+                if (thisCube.tag == item.tag)
                 {
                     if (!SameColorNeighborCubeList.Contains(item))
                     {
@@ -658,17 +658,17 @@ public class CubeMatrixController : MonoBehaviour
 
     void upGradeCubeAt(int m, int n)
     {
-        var thisG = returnCubeAt(m, n);
-        int current = int.Parse(thisG.tag.Split('_')[1]);
-        if (thisG != null)
+        var thisCube = returnCubeAt(m, n);
+        int current = int.Parse(thisCube.tag.Split('_')[1]);
+        if (thisCube != null)
         {
             HOTween.To(
-                thisG.transform,             // Target of the animation
+                thisCube.transform,             // Target of the animation
                 removetime,                        // Duration of the animation
                 new TweenParms().Prop("localScale", new Vector3(0.1f, 0.1f, 0.1f)).
                 Ease(EaseType.EaseInBack).
                 Delay(0.0f).
-                OnComplete(new TweenDelegate.TweenCallbackWParms(upGradeCubeAt), thisG, current, m, n));
+                OnComplete(new TweenDelegate.TweenCallbackWParms(upGradeCubeAt), thisCube, current, m, n));
         }
     }
 
@@ -681,10 +681,10 @@ public class CubeMatrixController : MonoBehaviour
         int newm = int.Parse(data.parms[2].ToString());
         int newn = int.Parse(data.parms[3].ToString());
 
-        int op = oldValue * 2;
+        int newValue = oldValue * 2;
 
-        creatAcubeAt(newm, newn, "nodetype_" + op);
-        NoticeRecord(op);
+        creatAcubeAt(newm, newn, "nodetype_" + newValue);
+        NoticeRecord(newValue);
     }
 
     void NoticeRecord(int c_whichCube)
@@ -1042,12 +1042,12 @@ public class CubeMatrixController : MonoBehaviour
     List<GameObject> findAllChildren()
     {
         var count = MaxtixItemsObj.transform.childCount;
-        List<GameObject> this1 = new List<GameObject>();
+        List<GameObject> cubeList = new List<GameObject>();
         for (int i = 0; i < count; i++)
         {
-            this1.Add(MaxtixItemsObj.transform.GetChild(i).gameObject);
+            cubeList.Add(MaxtixItemsObj.transform.GetChild(i).gameObject);
         }
-        return this1;
+        return cubeList;
     }
 
     bool checkIsEmptyCube()
@@ -1055,7 +1055,7 @@ public class CubeMatrixController : MonoBehaviour
         bool bEmpty = false;
 
         var count = MaxtixItemsObj.transform.childCount;
-        List<GameObject> this1 = new List<GameObject>();
+        List<GameObject> cubeList = new List<GameObject>();
         for (int i = 0; i < count; i++)
         {
             string tag_m = MaxtixItemsObj.transform.GetChild(i).gameObject.name.Split('_')[2];
@@ -1065,10 +1065,10 @@ public class CubeMatrixController : MonoBehaviour
             if (m == -1 || m == 9 || n == -1 || n == 9)
                 continue;
             
-            this1.Add(MaxtixItemsObj.transform.GetChild(i).gameObject);
+            cubeList.Add(MaxtixItemsObj.transform.GetChild(i).gameObject);
         }
 
-        if (this1.Count == 0)
+        if (cubeList.Count == 0)
             bEmpty = true;
 
         return bEmpty;
@@ -1079,7 +1079,7 @@ public class CubeMatrixController : MonoBehaviour
         bool bEmpty = false;
 
         var count = MaxtixItemsObj.transform.childCount;
-        List<GameObject> this1 = new List<GameObject>();
+        List<GameObject> cubeList = new List<GameObject>();
         for (int i = 0; i < count; i++)
         {
             string tag_m = MaxtixItemsObj.transform.GetChild(i).gameObject.name.Split('_')[2];
@@ -1088,11 +1088,11 @@ public class CubeMatrixController : MonoBehaviour
             int n = int.Parse(tag_n);
             if (m == -1 || m == 9 || n == -1 || n == 9)
                 continue;
-            this1.Add(MaxtixItemsObj.transform.GetChild(i).gameObject);
+            cubeList.Add(MaxtixItemsObj.transform.GetChild(i).gameObject);
         }
 
 
-        if (this1.Count == 49)
+        if (cubeList.Count == 49)
             bEmpty = true;
 
         return bEmpty;
@@ -1160,8 +1160,8 @@ public class CubeMatrixController : MonoBehaviour
             {
                 if (isHaveCubeAt(i, j))
                 {
-                    GameObject aFirstObjInList = returnCubeAt(i, j);
-                    if (aFirstObjInList.tag == "nodetype_4" || aFirstObjInList.tag == "nodetype_8" || aFirstObjInList.tag == "nodetype_16")
+                    GameObject cube = returnCubeAt(i, j);
+                    if (cube.tag == "nodetype_4" || cube.tag == "nodetype_8" || cube.tag == "nodetype_16")
                     {
                         removeCubeAt(i, j);
                         creatAcubeAt(i, j, "nodetype_2");
@@ -1210,41 +1210,41 @@ public class CubeMatrixController : MonoBehaviour
 
     List<GameObject> findaroundCube(int m, int n)
     {
-        var GOldlist = new List<GameObject>();
+        var cubeList = new List<GameObject>();
 
         var t1 = returnCubeAt(m + 1, n + 1);
         if (t1 != null)
-            GOldlist.Add(t1);
+            cubeList.Add(t1);
 
         var t2 = returnCubeAt(m - 1, n - 1);
         if (t2 != null)
-            GOldlist.Add(t2);
+            cubeList.Add(t2);
 
         var t3 = returnCubeAt(m + 1, n - 1);
         if (t3 != null)
-            GOldlist.Add(t3);
+            cubeList.Add(t3);
 
         var t4 = returnCubeAt(m - 1, n + 1);
         if (t4 != null)
-            GOldlist.Add(t4);
+            cubeList.Add(t4);
 
         var t5 = returnCubeAt(m + 1, n);
         if (t5 != null)
-            GOldlist.Add(t5);
+            cubeList.Add(t5);
 
         var t6 = returnCubeAt(m - 1, n);
         if (t6 != null)
-            GOldlist.Add(t6);
+            cubeList.Add(t6);
 
         var t7 = returnCubeAt(m, n + 1);
         if (t7 != null)
-            GOldlist.Add(t7);
+            cubeList.Add(t7);
 
         var t8 = returnCubeAt(m, n - 1);
         if (t8 != null)
-            GOldlist.Add(t8);
+            cubeList.Add(t8);
 
-        return GOldlist;
+        return cubeList;
     }
 
     public void btnitem03callback()
