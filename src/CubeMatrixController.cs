@@ -89,10 +89,10 @@ public class CubeMatrixController : MonoBehaviour
 
     public GameObject creatAcubeAt(int m, int n)
     {
-        int newbie = 4;
+        int typeCount = 4;
         if (DataManager.instance.getNanDu() == "1")
-            newbie = 2;
-        var obj = mNodeTypeList[UnityEngine.Random.Range(0, newbie)];//cube type
+            typeCount = 2;
+        var obj = mNodeTypeList[UnityEngine.Random.Range(0, typeCount)];//cube type
         obj.name = "cube_(_" + m.ToString() + "_" + n.ToString() + "_)";//cube Name
 
         m = m - 4;
@@ -1076,7 +1076,7 @@ public class CubeMatrixController : MonoBehaviour
 
     bool checkIsFullCube()
     {
-        bool bEmpty = false;
+        bool bFull = false;
 
         var count = MaxtixItemsObj.transform.childCount;
         List<GameObject> cubeList = new List<GameObject>();
@@ -1093,9 +1093,9 @@ public class CubeMatrixController : MonoBehaviour
 
 
         if (cubeList.Count == 49)
-            bEmpty = true;
+            bFull = true;
 
-        return bEmpty;
+        return bFull;
     }
 
     public void gameover()
