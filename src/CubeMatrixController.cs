@@ -316,7 +316,6 @@ public class CubeMatrixController : MonoBehaviour
             return;
         }
 
-        var obj = gesture.StartSelection;
         float gestureAngle = Mathf.Atan2(gesture.Move.normalized.y, gesture.Move.normalized.x) * Mathf.Rad2Deg;
 
         if ((gestureAngle > -180f) && (gestureAngle <= -135f))
@@ -575,7 +574,6 @@ public class CubeMatrixController : MonoBehaviour
         yield return new WaitForSeconds(waittime);
 
         bool bNeed = false;
-        var times = 1;
         var totle = 0;
         var SameColorNeighborCubeDone = new List<GameObject>();
 
@@ -616,7 +614,6 @@ public class CubeMatrixController : MonoBehaviour
 
                         SameColorNeighborCubeDone.Add(item);
 
-                        times ++;
                         totle = totle + matchItemValue;
                     }
 
@@ -751,8 +748,8 @@ public class CubeMatrixController : MonoBehaviour
 
     GameObject returnMiddleObjInList(List<GameObject> c_list)
     {
-        int mind = (int)Mathf.Floor(((float)c_list.Count) / 2.0f);
-        return c_list[mind];
+        int middle = c_list.Count / 2;
+        return c_list[middle];
     }
 
     public void levelCheckTime()

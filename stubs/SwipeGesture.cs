@@ -3,6 +3,5 @@ using UnityEngine;
 
 public class SwipeGesture
 {
-    public GameObject StartSelection;
     public Vector2 Move;
 }

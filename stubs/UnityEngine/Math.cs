@@ -64,11 +64,6 @@ namespace UnityEngine
         {
             return (float)Math.Atan2(y, x);
         }
-
-        public static float Floor(float f)
-        {
-            return (float)Math.Floor(f);
-        }
     }
 
     public static class Random
